@@ -214,6 +214,15 @@ public class GameManager : MonoBehaviour {
 			if(m_interstitial != null && m_state != GameState.MAIN_MENU) {
 				m_interstitial.increaseCounter();
 			}
+			// Saves each best that the run just ended has beaten.
+			if (m_score > m_highscore) {
+				m_highscore = m_score;
+				Encryption.WriteEncrypted (HIGH_SCORE_KEY, (int)m_score);
+			}
+			if (m_combo > m_highcombo) {
+				m_highcombo = m_combo;
+				Encryption.WriteEncrypted (HIGH_COMBO_KEY, (int)m_combo);
+			}
 			Setup ();
 			if(m_banner != null) {
 				m_banner.show();

@@ -165,7 +165,7 @@ public class LoadSceneManager : MonoBehaviour
 	{
 		if(DockyardAdSettings.HasNetworkConnection && !adsRemoved())
 		{
-			GameManager.m_banner = new DockyardBannerAd(Util.BannerPosition.BOTTOM);
+			GameManager.m_banner = new DockyardBannerAd(NordeVex.Ads.Util.BannerPosition.BOTTOM);
 			GameManager.m_banner.hide();
 			
 			GameManager.m_interstitial = new DockyardIterativeInterstitial(3);

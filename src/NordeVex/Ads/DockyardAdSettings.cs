@@ -17,8 +17,8 @@ namespace NordeVex.Ads
 		public const string CHARTBOOST_ADS_ID = "chartboost";
 		#endregion
 		#region Ad settings path
-		protected const string URL = "https://promo.studio.example/ads/all/";
-		protected const string TEST_URL = "http://www.google.com";
+		public static string URL = "https://promo.studio.example/ads/all/";
+		public static string TEST_URL = "http://www.google.com";
 		#endregion
 		#region Ad types
 		protected const string BANNER = "banner";

@@ -5,6 +5,7 @@ using NordeVex.IAP;
 
 namespace NordeVex.IAP
 {
+    using Social = UnityEngine.Social;
     /// <summary>
     /// Store entry point kept across scene loads. Init chain: initStore signs in, loadPurchases
     /// starts billing, the billing-supported event requests products, and requestProductDataReturn
