@@ -336,7 +336,7 @@ namespace UnityEngine
 			if (co.m_frame >= Time.frameCount) return false;
 			if (w is WaitForSeconds) return Time.time >= co.m_resume_at;
 			if (w is Coroutine) return ((Coroutine)w).m_done;
-			if (w is WWW) return ((WWW)w).isDone;
+			if (w is WWW) { ((WWW)w).Wait(); return true; }
 			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
 			return true;
 		}
