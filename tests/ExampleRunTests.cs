@@ -45,7 +45,7 @@ public class ExampleRunTests
 		Assert.Contains("state=PLAYING score=0 combo=1", playing);
 		string run = Run(data, "tap " + At(menu, "Play") + "\nwait 1\ntap " + At(playing, "point") + "\nwait 2", "--promo", GameHost.ClosedUrl());
 		Assert.Contains("state=PLAYING score=1", Last(run));
-		string over = Last(Run(data, "tap " + At(menu, "Play") + "\nwait 1\ntap " + At(playing, "point") + "\nwait 6", "--promo", GameHost.ClosedUrl()));
+		string over = Last(Run(data, "tap " + At(menu, "Play") + "\nwait 1\ntap " + At(playing, "point") + "\nwait 8", "--promo", GameHost.ClosedUrl()));
 		Assert.Contains("state=GAME_OVER score=1 combo=1 best=1", over);
 		Assert.Contains("buttons: Play", over);
 	}

@@ -79,6 +79,7 @@ public static class GameHost
 		}
 		for (int i = 0; i < 600 && (Game.m_state == GameState.PLAYING || Game.m_state == GameState.PLAYER_DIED); i++) EngineHost.Step();
 		EngineHost.Run(1);
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	/// <summary>From the menu, a tap on Play starts a run (the same spawn every time).</summary>

@@ -74,5 +74,6 @@ public class PromoServerTests : IDisposable
 		Assert.Equal(5, menus.Length);
 		Assert.DoesNotContain("showing placeholder interstitial", menus[1] + menus[2] + menus[4]);
 		Assert.Contains("showing placeholder interstitial", menus[3]);
+		Assert.Contains("Admob: showing placeholder banner", menus[2]);
 	}
 }

@@ -123,18 +123,6 @@ namespace UnityEngine
 			}
 			Input.s_touches = new Touch[0];
 		}
-
-		/// <summary>Puts the engine back to its first state: no objects, scenes, time or pending work.</summary>
-		public static void Reset()
-		{
-			foreach (GameObject go in new List<GameObject>(s_objects)) if (go.transform.parent == null) Destroy(go);
-			s_objects.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_posted.Clear(); s_scenes.Clear();
-			s_touching.Clear(); Exceptions.Clear();
-			s_loading = null; s_tap = null; s_building = null;
-			Time.Reset(); Input.s_touches = new Touch[0];
-			AudioListener.volume = 1; AudioListener.pause = false;
-			Animator.s_pending.Clear();
-		}
 		#endregion
 
 		#region Objects and life cycle
@@ -523,7 +511,7 @@ namespace UnityEngine
 		#endregion
 	}
 
-	static class Linq
+	static class ObjectExtensions
 	{
 		public static IEnumerable<T> OfType<T>(this IEnumerable<Object> items) where T : Object
 		{
