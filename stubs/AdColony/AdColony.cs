@@ -43,18 +43,6 @@ public static class AdColony
     private static bool s_configured;
     private static readonly HashSet<string> s_zones = new HashSet<string>();
 
-    /// <summary>Back to unconfigured with fill; clears the event subscribers.</summary>
-    public static void Reset()
-    {
-        NoFill = false;
-        s_configured = false;
-        s_zones.Clear();
-        OnVideoStarted = null;
-        OnVideoFinished = null;
-        OnVideoFinishedWithInfo = null;
-        OnV4VCResult = null;
-        OnAdAvailabilityChange = null;
-    }
 
     public static void Configure(string version, string appId, params string[] zoneIds)
     {

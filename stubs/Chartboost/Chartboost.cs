@@ -63,20 +63,6 @@ namespace ChartboostSDK
         public static event Action<CBLocation> didDismissRewardedVideo;
         public static event Action<CBLocation, CBImpressionError> didFailToLoadRewardedVideo;
 
-        /// <summary>Back to not initialized with fill; clears the event subscribers.</summary>
-        public static void Reset()
-        {
-            NoFill = false;
-            s_initialized = false;
-            didDisplayInterstitial = null;
-            didDismissInterstitial = null;
-            didCacheInterstitial = null;
-            didClickInterstitial = null;
-            didFailToLoadInterstitial = null;
-            didDisplayRewardedVideo = null;
-            didDismissRewardedVideo = null;
-            didFailToLoadRewardedVideo = null;
-        }
 
         public static void showInterstitial(CBLocation location)
         {

@@ -157,11 +157,6 @@ namespace GoogleMobileAds.Api
         protected override string Kind { get { return "banner"; } }
         protected override bool NoFillSet { get { return NoFill; } }
 
-        /// <summary>Puts the test switch back to its start value.</summary>
-        public static void Reset()
-        {
-            NoFill = false;
-        }
 
         public void Show()
         {
@@ -190,11 +185,6 @@ namespace GoogleMobileAds.Api
         protected override string Kind { get { return "interstitial"; } }
         protected override bool NoFillSet { get { return NoFill; } }
 
-        /// <summary>Puts the test switch back to its start value.</summary>
-        public static void Reset()
-        {
-            NoFill = false;
-        }
 
         public bool IsLoaded()
         {

@@ -38,23 +38,11 @@ namespace UnityEngine.Advertisements
 
         public static bool isInitialized { get; private set; }
 
-        public static bool allowPrecache { get; set; }
+        public static bool allowPrecache { get; set; } = true;
 
         public static DebugLevel debugLevel { get; set; }
 
-        static Advertisement()
-        {
-            Reset();
-        }
 
-        /// <summary>Back to not initialized with fill.</summary>
-        public static void Reset()
-        {
-            NoFill = false;
-            isInitialized = false;
-            allowPrecache = true;
-            debugLevel = DebugLevel.NONE;
-        }
 
         public static void Initialize(string appId, bool testMode)
         {

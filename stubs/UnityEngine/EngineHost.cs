@@ -294,8 +294,6 @@ namespace UnityEngine
 			return co;
 		}
 
-		internal static void StopCoroutines(MonoBehaviour owner) { s_coroutines.RemoveAll(co => co.m_owner == owner); }
-
 		static void Advance(Coroutine co)
 		{
 			while (true)

@@ -196,8 +196,6 @@ namespace UnityEngine
 		{
 			return StartCoroutine((IEnumerator)EngineHost.Send(this, methodName));
 		}
-		public void StopAllCoroutines() { EngineHost.StopCoroutines(this); }
-		public void Invoke(string methodName, float time) { EngineHost.AddInvoke(this, methodName, time, -1); }
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
 			EngineHost.AddInvoke(this, methodName, time, repeatRate);
@@ -219,7 +217,6 @@ namespace UnityEngine
 		[NonSerialized] internal List<Transform> m_children = new List<Transform>();
 
 		public Vector3 localPosition { get { return m_local_position; } set { m_local_position = value; } }
-		public Quaternion localRotation { get { return m_local_rotation; } set { m_local_rotation = value; } }
 		public Vector3 localScale { get { return m_local_scale; } set { m_local_scale = value; } }
 		public Vector3 lossyScale { get { return m_parent == null ? m_local_scale : Vector3.Scale(m_parent.lossyScale, m_local_scale); } }
 		public Vector3 position

@@ -33,7 +33,6 @@ namespace UnityEngine
 
 	public class Collider2D : Behaviour
 	{
-		public bool isTrigger = true;
 		public Vector2 offset;
 		public Rigidbody2D attachedRigidbody { get { return GetComponentInParent<Rigidbody2D>(); } }
 		internal virtual Vector2 HalfSize { get { return Vector2.zero; } }

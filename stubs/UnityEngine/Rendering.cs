@@ -26,7 +26,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
 		public float orthographicSize = 5;
 		public Color backgroundColor = Color.black;
 
@@ -197,7 +196,6 @@ namespace UnityEngine
 		}
 		public void Play(string state) { m_state = state; }
 		public bool GetBool(string name) { object v; return m_parameters.TryGetValue(name, out v) && (bool)v; }
-		public int GetInteger(string name) { object v; return m_parameters.TryGetValue(name, out v) ? (int)v : 0; }
 		public void SetInteger(string name, int value) { m_parameters[name] = value; }
 		public void SetBool(string name, bool value)
 		{

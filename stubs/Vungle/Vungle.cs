@@ -21,17 +21,6 @@ public static class Vungle
     private static bool s_initialized;
     private static bool s_sound_enabled = true;
 
-    /// <summary>Back to not initialized with fill and sound on; clears the event subscribers.</summary>
-    public static void Reset()
-    {
-        NoFill = false;
-        s_initialized = false;
-        s_sound_enabled = true;
-        onCachedAdAvailableEvent = null;
-        onAdStartedEvent = null;
-        onAdEndedEvent = null;
-        onAdViewedEvent = null;
-    }
 
     public static void init(string androidId, string iosId)
     {
