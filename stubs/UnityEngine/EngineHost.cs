@@ -119,7 +119,6 @@ namespace UnityEngine
 				AsyncOperation op = s_loading;
 				s_loading = null;
 				LoadScene(op.m_scene);
-				op.isDone = true;
 			}
 			Input.s_touches = new Touch[0];
 		}
@@ -238,7 +237,7 @@ namespace UnityEngine
 			if (m == null) return null;
 			object result = null;
 			Guard(() => result = m.Invoke(target, args));
-			if (result is IEnumerator && method != "StartCoroutine" && m.ReturnType == typeof(IEnumerator) && IsMessage(method))
+			if (result is IEnumerator && IsMessage(method))
 			{
 				StartCoroutine((MonoBehaviour)target, (IEnumerator)result);
 			}
@@ -323,7 +322,6 @@ namespace UnityEngine
 			if (w is WaitForSeconds) return Time.time >= co.m_resume_at;
 			if (w is Coroutine) return ((Coroutine)w).m_done;
 			if (w is WWW) { ((WWW)w).Wait(); return true; }
-			if (w is AsyncOperation) return ((AsyncOperation)w).isDone;
 			return true;
 		}
 
