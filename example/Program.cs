@@ -42,16 +42,19 @@ public static class Program
 			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0) continue;
 			if (words[0] == "quit") break;
-			if (words[0] == "tap" && words.Length == 3)
+			float x, y;
+			if (words[0] == "tap" && words.Length == 3 && Number(words[1], out x) && Number(words[2], out y))
 			{
-				EngineHost.Tap(float.Parse(words[1], CultureInfo.InvariantCulture), float.Parse(words[2], CultureInfo.InvariantCulture));
+				EngineHost.Tap(x, y);
 				EngineHost.Step();
 			}
-			else if (words[0] == "wait" && words.Length == 2) EngineHost.Run(float.Parse(words[1], CultureInfo.InvariantCulture));
+			else if (words[0] == "wait" && words.Length == 2 && Number(words[1], out x)) EngineHost.Run(x);
 			else { output.WriteLine("commands: tap X Y | wait SECONDS | quit"); continue; }
 			output.WriteLine(Status());
 		}
 	}
+
+	static bool Number(string word, out float value) { return float.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out value); }
 
 	static string Screen(Vector3 world)
 	{

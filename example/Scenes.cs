@@ -264,7 +264,7 @@ public static class Scenes
 		cam.AddComponent<AudioSource>().loop = true;
 		GameManager manager = cam.AddComponent<GameManager>();
 		cam.AddComponent<InputScript>();
-		cam.AddComponent<CameraScript>();
+		cam.AddComponent<CameraScript>().SmoothTime = 0.5f;
 
 		GameObject bg = Obj("Background Camera", null, -10, 3, -10);
 		bg.AddComponent<Camera>();

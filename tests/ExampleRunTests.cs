@@ -56,7 +56,9 @@ public class ExampleRunTests
 		string data = NewData();
 		string first = Run(data, "", "--promo", GameHost.ClosedUrl());
 		Assert.Contains("sound=on", first);
-		Assert.Contains("sound=off", Run(data, "tap " + At(first, "Sound"), "--promo", GameHost.ClosedUrl()));
+		string second = Run(data, "tap abc def\nwait x\ntap " + At(first, "Sound"), "--promo", GameHost.ClosedUrl());
+		Assert.Equal(2, Regex.Matches(second, "commands: tap X Y").Count);
+		Assert.Contains("sound=off", second);
 		Assert.Contains("sound=off", Run(data, "", "--promo", GameHost.ClosedUrl()));
 	}
 }

@@ -179,18 +179,31 @@ public class GameJobTests
 	}
 
 	[Fact]
-	public void SpawningKeepsHooksAndBombsComingAboveTheViewAndSpeedsThePlayerUp()
+	public void TapsAloneClimbAsSpawningKeepsHooksAndBombsComingTheCameraFollowsAndThePlayerSpeedsUp()
 	{
 		Play();
 		System.Reflection.FieldInfo speed = typeof(PlayerController).GetField("m_speed", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-		float start_speed = (float)speed.GetValue(Player);
-		float first_top = Camera.main.ViewportToWorldPoint(Vector3.one).y;
-		for (int i = 0; i < 30; i++) { Camera.main.transform.position += new Vector3(0, 0.5f, 0); EngineHost.Step(); }
-		Assert.True(Object.FindObjectsOfType<HookScript>().Count(h => h.transform.position.y > first_top) >= 5);
+		float start_speed = (float)speed.GetValue(Player), start_y = Camera.main.transform.position.y;
+		Color first = Object.FindObjectOfType<BackgroundScript>().camera.backgroundColor;
+		bool bombs = false;
+		// As a user plays: whenever the player is not grappling, a tap on the lowest hook above it.
+		for (int i = 0; i < 60 * 120 && Game.m_state == GameState.PLAYING && (Game.GetScore() < 10 || Camera.main.transform.position.y < start_y + 20); i++)
+		{
+			bombs |= Active<SpikeScript>() > 0;
+			HookScript next = Object.FindObjectsOfType<HookScript>().Where(h => h.canBeAttachedTo() && h.renderer.isVisible && h.transform.position.y > Player.transform.position.y)
+				.OrderBy(h => h.transform.position.y).FirstOrDefault();
+			if (Player.m_state != PlayerController.PlayerState.GRAPPLING && next != null) TapAt(next.transform.position);
+			else EngineHost.Step();
+		}
+		Assert.True(Game.GetScore() >= 10, "score " + Game.GetScore());
+		Assert.True(Camera.main.transform.position.y > start_y + 20, "camera at " + Camera.main.transform.position.y);
+		Assert.True(bombs);
 		float top = Camera.main.ViewportToWorldPoint(Vector3.one).y;
 		Assert.InRange(Object.FindObjectsOfType<HookScript>().Max(h => h.transform.position.y), top - Game.m_spawn_script.m_spacing, top + Game.m_spawn_script.m_spawn_offset + 0.2f);
-		Assert.True(Active<SpikeScript>() > 0);
 		Assert.Equal(start_speed + Player.m_speed_increase, (float)speed.GetValue(Player));
+		Assert.NotEqual(first, Object.FindObjectOfType<BackgroundScript>().camera.backgroundColor);
+		ToMenu();
+		Play();
 		foreach (SpikeScript b in Object.FindObjectsOfType<SpikeScript>()) b.gameObject.SetActive(false);
 		Game.m_spawn_script.delayBombs(100);
 		for (int i = 0; i < 30; i++) { Camera.main.transform.position += new Vector3(0, 0.5f, 0); EngineHost.Step(); }
