@@ -165,6 +165,7 @@ public class BackgroundScript : MonoBehaviour {
             CloudSpawns.Clear();
             camera.backgroundColor = BackgroundColours[0];
             CurrentColour = 0;
+            Travelled = 0;
             LerpedTime = 0;
             Transition = false;
             MoonSpawned = false;

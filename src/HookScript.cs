@@ -109,10 +109,7 @@ public class HookScript : PoolableObject {
 		} else {
 			//Bobbing motion
 			transform.position += new Vector3 (0, m_dir * m_speed * Time.deltaTime);
-			// The position moves by deltaTime but the offset counts fixedDeltaTime, so the
-			// turnaround points of the bob follow the fixed step rather than the distance actually
-			// moved.
-			m_offset += m_dir * m_speed * Time.fixedDeltaTime;
+			m_offset += m_dir * m_speed * Time.deltaTime;
 			if (Mathf.Abs (m_offset) >= m_max_offset) {
 				m_dir *= -1;
 			}
@@ -156,7 +153,7 @@ public class HookScript : PoolableObject {
 
 	protected void movementBobbing() {
 		transform.position += new Vector3 (0, m_dir * m_speed * Time.deltaTime);
-		m_offset += m_dir * m_speed * Time.fixedDeltaTime;
+		m_offset += m_dir * m_speed * Time.deltaTime;
 		if (Mathf.Abs (m_offset) >= m_max_offset) {
 			m_dir *= -1;
 		}

@@ -133,7 +133,7 @@ public class LoadSceneManager : MonoBehaviour
 		//init ads
 		StartCoroutine(adLoading());
 		// loadAds also runs after the ad manager coroutine finishes, so loading can go ahead
-		// without waiting on the ad network.
+		// without waiting on the ad network; the ads are made on the first call only.
 		loadAds();
 	}
 	
@@ -163,7 +163,7 @@ public class LoadSceneManager : MonoBehaviour
 
 	private void loadAds()
 	{
-		if(DockyardAdSettings.HasNetworkConnection && !adsRemoved())
+		if(DockyardAdSettings.HasNetworkConnection && !adsRemoved() && !m_init_finished)
 		{
 			GameManager.m_banner = new DockyardBannerAd(NordeVex.Ads.Util.BannerPosition.BOTTOM);
 			GameManager.m_banner.hide();

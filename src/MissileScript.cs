@@ -89,7 +89,7 @@ public class MissileScript : PoolableObject {
 				gameObject.SetActive(false);
 			}
 		}
-		else if(!m_particles.isPlaying)
+		else if(!m_particles.IsAlive())
 		{
 			// Waits for the explosion particles to finish before the missile goes back to the
 			// pool.

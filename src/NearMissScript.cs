@@ -63,6 +63,7 @@ public class NearMissScript : MonoBehaviour {
 		// being deactivated a second time.
 		if (TextExists)
 		{
+			TextExists = false;
 			NearMissText.SetActive(false);
 		}
 	}

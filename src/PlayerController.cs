@@ -137,11 +137,11 @@ public class PlayerController : MonoBehaviour {
 	
 	protected IEnumerator died(bool bomb)
 	{	
-		m_state = PlayerState.DYING;
 		if(m_destination != null)
 		{
 			detachHook();
 		}
+		m_state = PlayerState.DYING;
 
 		// Stops here if the game has already left PLAYING, so game over is never set twice.
 		if (GameManager.Instance.m_state != GameState.PLAYING && m_state == PlayerState.DYING)

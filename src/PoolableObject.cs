@@ -16,7 +16,7 @@ public class PoolableObject : MonoBehaviour {
 	void OnEnable()
 	{
 		setup();
-		m_awaking = false;
+		m_awaking = true;
 	}
 	
 	public virtual void setup()
@@ -26,8 +26,13 @@ public class PoolableObject : MonoBehaviour {
 	
 	protected virtual void Update()
 	{
-		// An object goes back to the pool once none of its renderers can be seen by any camera.
-		if( !isVisible() )
+		// An object goes back to the pool once it has been seen and then none of its renderers
+		// can be seen by any camera; until it is first seen it is still awaking.
+		if( isVisible() )
+		{
+			m_awaking = false;
+		}
+		else if( !m_awaking )
 		{
 			gameObject.SetActive(false);
 		}

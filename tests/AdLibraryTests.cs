@@ -126,6 +126,43 @@ public class AdLibraryTests
 		Assert.Equal(1, locked_shown);
 		Assert.Throws<System.InvalidOperationException>(() => { DockyardAdManager.lockInterstitial(asked); DockyardAdManager.lockInterstitial(locked); });
 		DockyardAdManager.unlockInterstitial();
+		// A banner locks beside a locked interstitial, once.
+		DockyardBannerAd banner = new DockyardBannerAd(BannerPosition.BOTTOM);
+		DockyardAdManager.lockInterstitial(locked);
+		try
+		{
+			DockyardAdManager.lockBanner(banner);
+			Assert.True(DockyardAdManager.IsBannerLocked);
+			Assert.Throws<System.InvalidOperationException>(() => DockyardAdManager.lockBanner(banner));
+		}
+		finally { DockyardAdManager.unlockInterstitial(); DockyardAdManager.unlockBanner(); }
+	}
+
+	static int Live(string log, string created, string destroyed)
+	{
+		return System.Text.RegularExpressions.Regex.Matches(log, "Admob: created " + created).Count - System.Text.RegularExpressions.Regex.Matches(log, "Admob: destroyed " + destroyed).Count;
+	}
+
+	[Fact]
+	public void AdmobReloadsDestroyTheAdTheyReplace()
+	{
+		string log = GameHost.Log(() =>
+		{
+			GoogleMobileAds.Api.BannerView.NoFill = true;
+			try
+			{
+				new DockyardBannerAd(BannerPosition.BOTTOM);
+				for (int i = 0; i < 5; i++) EngineHost.Step();
+			}
+			finally { NoFill(false); }
+			NordeVex.Ads.Interstitial.AdmobInterstitial ad = new NordeVex.Ads.Interstitial.AdmobInterstitial(DockyardAdSettings.getInterstitialSettings()["admob"] as Dictionary<string, object>, AdSettings.AdmobInsterstitialId);
+			ad.reload();
+			EngineHost.Step();
+			ad.tryShowInterstitial();
+		});
+		Assert.Contains("Admob: showing placeholder interstitial", log);
+		Assert.Equal(1, Live(log, "SmartBanner banner view", "banner"));
+		Assert.Equal(1, Live(log, "interstitial", "interstitial"));
 	}
 
 	[Fact]

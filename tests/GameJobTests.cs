@@ -155,9 +155,13 @@ public class GameJobTests
 		Assert.False(bomb.collider2D.enabled);
 		Assert.Equal(GameState.PLAYING, Game.m_state);
 		Assert.Equal(PlayerController.PlayerState.FALLING, Player.m_state);
+		// Without the shield a bomb kills, also mid-grapple.
+		TapAt(Hook<PointHookScript>(HookType.POINT, 0, 3).transform.position);
+		Assert.Equal(PlayerController.PlayerState.GRAPPLING, Player.m_state);
 		Place<SpikeScript>(Game.m_spawn_script.m_bomb_pool, 0, 0);
 		EngineHost.Step();
 		Assert.Equal(GameState.PLAYER_DIED, Game.m_state);
+		Assert.Equal(PlayerController.PlayerState.DYING, Player.m_state);
 	}
 
 	[Fact]
@@ -208,6 +212,26 @@ public class GameJobTests
 		Game.m_spawn_script.delayBombs(100);
 		for (int i = 0; i < 30; i++) { Camera.main.transform.position += new Vector3(0, 0.5f, 0); EngineHost.Step(); }
 		Assert.Equal(0, Active<SpikeScript>());
+	}
+
+	[Fact]
+	public void APooledObjectSpawnedAboveTheViewWaitsToBeSeenBeforeItGoesBackToThePool()
+	{
+		Play();
+		GameObject go = new GameObject("Pooled");
+		go.SetActive(false);
+		go.AddComponent<SpriteRenderer>().sprite = Sprite.Create(new Texture2D(64, 64), new Rect(0, 0, 64, 64), new Vector2(0.5f, 0.5f));
+		go.AddComponent<PoolableObject>();
+		go.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 1.5f, 10));
+		go.SetActive(true);
+		EngineHost.Run(0.5f);
+		Assert.True(go.activeSelf);
+		go.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, 0.5f, 10));
+		EngineHost.Step();
+		go.transform.position = Camera.main.ViewportToWorldPoint(new Vector3(0.5f, -0.5f, 10));
+		EngineHost.Step();
+		Assert.False(go.activeSelf);
+		Object.Destroy(go);
 	}
 
 	[Fact]

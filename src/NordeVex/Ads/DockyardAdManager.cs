@@ -70,20 +70,22 @@ namespace NordeVex.Ads
 		/// Chartboost framework information
 		/// </param>
 		public static IEnumerator initialize(string chartboost_name){
-			// Guards against repeated calls; the flag is not set anywhere in this method.
+			// Guards against repeated calls; the flag is set once the orders are read.
 			if(m_init)
 			{
 				yield break;
 			}
 			Dictionary<string,object> settings = DockyardAdSettings.getInterstitialSettings();
 			List<object> ordering = new List<object>();
-			// The interstitial and reward orders are merged so each network is started if either
-			// ad type lists it.
-			ordering.AddRange(DockyardAdSettings.getInterstitialSettings()["ordering"] as List<object>);
-			ordering.AddRange(DockyardAdSettings.getRewardSettings()["ordering"] as List<object>);
-			if(ordering == null){
+			List<object> interstitial_ordering = DockyardAdSettings.getInterstitialSettings()["ordering"] as List<object>;
+			List<object> reward_ordering = DockyardAdSettings.getRewardSettings()["ordering"] as List<object>;
+			if(interstitial_ordering == null || reward_ordering == null){
 				throw new Util.AdNotValidException("No ad orders could be found.");
 			}
+			// The interstitial and reward orders are merged so each network is started if either
+			// ad type lists it.
+			ordering.AddRange(interstitial_ordering);
+			ordering.AddRange(reward_ordering);
 			List<string> ad_systems = new List<string>();
 			// Duplicates are dropped while first-seen order is kept, e.g. the defaults give
 			// unityads, adcolony, iad, admob, vungle.
@@ -96,6 +98,7 @@ namespace NordeVex.Ads
 				}
 			}
 			
+			m_init = true;
 			// Handlers are attached before any SDK starts so early callbacks are not lost; each
 			// network is started only when it is both configured and listed in the order.
 			hookupAdColony();
@@ -213,11 +216,11 @@ namespace NordeVex.Ads
 		#region Banner Control
 		public static void lockBanner(DockyardBannerAd ad)
 		{
-			if(IsInterstitialLocked)
+			if(IsBannerLocked)
 			{
 				throw new InvalidOperationException("Banner ad already locked");
 			}
-			m_active_banner = null;
+			m_active_banner = ad;
 		}
 		public static void unlockBanner()
 		{

@@ -77,9 +77,9 @@ namespace NordeVex.Ads
 			// The flag is set before the first yield so an overlapping call exits early instead of
 			// sending a second request.
 			m_init = true;
-			// Yielding an exception does not throw it; the coroutine keeps running after this
-			// line.
-			if(string.IsNullOrEmpty(game_name)){m_init = true;if(promo != null){promo.disable();} yield return new ArgumentNullException("Must pass an actual value to the initialize function.");}
+			// An empty game id disables the promo and ends the coroutine with an exception, before
+			// any request is sent.
+			if(string.IsNullOrEmpty(game_name)){m_init = true;if(promo != null){promo.disable();} throw new ArgumentNullException("Must pass an actual value to the initialize function.");}
 			// This is a blocking HEAD request and stalls the frame until it returns or fails.
 			if(hasConnection())
 			{
@@ -139,7 +139,7 @@ namespace NordeVex.Ads
 							useDefaultReward();
 						}
 					}
-					if(json.ContainsKey(PROMO) && promo != null)
+					if(json.ContainsKey(PROMO) && json[PROMO] is Dictionary<string, object> && promo != null)
 					{
 						Dictionary<string, object> promo_settings = json[PROMO] as Dictionary<string, object>;
 						m_init = true;
@@ -202,6 +202,7 @@ namespace NordeVex.Ads
 			try
 			{
 				response = req.GetResponse();
+				response.Close();
 			}
 			catch
 			{

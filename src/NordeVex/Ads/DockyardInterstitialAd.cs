@@ -232,8 +232,8 @@ namespace NordeVex.Ads
 
 		protected void pauseAudio()
 		{
-			// Global pause of all Unity audio, undone only when a shown callback arrives; a
-			// failure after WillShow leaves it paused.
+			// Global pause of all Unity audio, undone when a shown callback or the final failure
+			// arrives.
 			AudioListener.pause = true;
 		}
 
@@ -323,6 +323,7 @@ namespace NordeVex.Ads
 			// Resetting the index makes the next attempt start again from the highest-priority
 			// network.
 			m_ad_index = 0;
+			unpauseAudio();
 			if(this.m_interstitial_failed != null) {
 				this.m_interstitial_failed();
 			}
@@ -353,6 +354,7 @@ namespace NordeVex.Ads
 		protected void raiseRewardFailed()
 		{
 			m_ad_index = 0;
+			unpauseAudio();
 			if(this.m_reward_failed != null) {
 				this.m_reward_failed();
 			}

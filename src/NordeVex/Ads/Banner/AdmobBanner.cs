@@ -43,8 +43,9 @@ namespace NordeVex.Ads.Banner {
 			
 			// This converts pixel height to density-independent units, using 160 dpi as the
 			// baseline. On a 1920 px screen at 480 dpi, 1920 / 3 = 640, so the 50 tier applies. If
-			// Screen.dpi reports 0, the division yields infinity and the 90 tier is picked.
-			float height = Screen.height / (Screen.dpi / 160);
+			// Screen.dpi reports 0, the baseline itself is taken.
+			float density = Screen.dpi > 0 ? Screen.dpi / 160 : 1;
+			float height = Screen.height / density;
 			if(height > 720) {
 				m_size.y = 90;
 			} else if (height >= 400) {
@@ -54,7 +55,7 @@ namespace NordeVex.Ads.Banner {
 			}
 			
 			// This scales the tier back to pixels, rounding up: 50 * 3 = 150.
-			m_size.y = Mathf.Ceil(m_size.y * (Screen.dpi / 160));
+			m_size.y = Mathf.Ceil(m_size.y * density);
 			
 			if(settings.ContainsKey(KEYWORD_ID)) {
 				// The keywords value must be a List<object>. Any other type makes the cast return
@@ -172,8 +173,9 @@ namespace NordeVex.Ads.Banner {
 			if(!isLoaded()) {
 				m_loaded = false;
 				// Callbacks must be unhooked before m_banner is replaced, or the old view would
-				// keep calling into this object.
+				// keep calling into this object; the old view is then destroyed.
 				unhookCallbacks();
+				m_banner.Destroy();
                 m_banner = new GoogleMobileAds.Api.BannerView(m_ad_id, GoogleMobileAds.Api.AdSize.SmartBanner, getPosition());
 				hookupCallbacks();
                 m_banner.LoadAd(requestGoogleAd());

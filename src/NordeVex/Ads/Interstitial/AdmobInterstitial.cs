@@ -141,7 +141,7 @@ namespace NordeVex.Ads.Interstitial
         #region Fill_Ad
         /// <summary>
         /// A fresh InterstitialAd is built on each reload; the old one has its callbacks removed
-        /// first so it raises no events here.
+        /// first so it raises no events here, and is destroyed.
         /// </summary>
         public override void reload()
         {
@@ -150,6 +150,7 @@ namespace NordeVex.Ads.Interstitial
             m_loading = true;
             m_consumed = false;
             unhookCallbacks();
+            m_interstitial.Destroy();
             m_interstitial = new InterstitialAd(m_ad_id);
             hookupCallbacks();
             m_interstitial.LoadAd(requestGoogleAd());
