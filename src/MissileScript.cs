@@ -48,7 +48,7 @@ public class MissileScript : PoolableObject {
 
 		// Rotation 0 points the missile along -x. For example, rotating Vector3.left by 90 degrees
 		// points it down, and the velocity is that direction times m_max_speed.
-		rigidbody2D.velocity = (Vector2)((Quaternion.AngleAxis(rigidbody2D.rotation, Vector3.forward)) * Vector3.left * m_max_speed);
+		rigidbody2D.velocity = Quaternion.AngleAxis(rigidbody2D.rotation, Vector3.forward) * Vector3.left * m_max_speed;
 	}
 	
 	protected override void Update()
@@ -64,7 +64,7 @@ public class MissileScript : PoolableObject {
 			if (m_target == null || !m_target.gameObject.activeSelf || !m_target.gameObject.activeInHierarchy || !m_target.collider2D.enabled)
 			{
 				Debug.Log("Disabled");
-				rigidbody2D.velocity = (Vector2)((Quaternion.AngleAxis(rigidbody2D.rotation, Vector3.forward)) * Vector3.left * m_max_speed);
+				rigidbody2D.velocity = Quaternion.AngleAxis(rigidbody2D.rotation, Vector3.forward) * Vector3.left * m_max_speed;
 				gameObject.SetActive(false);
 				return;
 			}
@@ -81,7 +81,7 @@ public class MissileScript : PoolableObject {
 			// Turns at most m_turning_clamp degrees per frame, which sets the turning radius.
 			turning_angle = Mathf.MoveTowards(rigidbody2D.rotation, turning_angle, m_turning_clamp);
 			rigidbody2D.MoveRotation(turning_angle);
-			rigidbody2D.velocity = (Vector2)((Quaternion.AngleAxis(rigidbody2D.rotation, Vector3.forward)) * Vector3.left * m_max_speed);
+			rigidbody2D.velocity = Quaternion.AngleAxis(rigidbody2D.rotation, Vector3.forward) * Vector3.left * m_max_speed;
 			
 			//disable after 10 seconds
 			if (m_time >= 10.0f)

@@ -349,8 +349,8 @@ public class PlayerController : MonoBehaviour {
 				// Tiles the rope texture once every 8 screen pixels, so its look does not change
 				// with zoom.
 				m_line_material.mainTextureScale = 
-					new Vector2(Vector2.Distance((Vector2)Camera.main.WorldToScreenPoint(m_hook_location.position), 
-					                           (Vector2)Camera.main.WorldToScreenPoint(hook_destination)) / 8f, 1);
+					new Vector2(Vector2.Distance(Camera.main.WorldToScreenPoint(m_hook_location.position), 
+					                           Camera.main.WorldToScreenPoint(hook_destination)) / 8f, 1);
 
 				adjustHook(hook_destination);
 				 
@@ -429,7 +429,7 @@ public class PlayerController : MonoBehaviour {
 		
 		m_arm_renderer.transform.localPosition = new_pos;
 		m_arm_renderer.transform.localEulerAngles = new Vector3(0 , 0, 
-			rotMod * Vector2.Angle(Vector2.right * character_mod, (Vector2)(dest_pos - m_arm_renderer.transform.position)));
+			rotMod * Vector2.Angle(Vector2.right * character_mod, dest_pos - m_arm_renderer.transform.position));
 	}
 	
 	protected void adjustHook(Vector3 dest_pos)

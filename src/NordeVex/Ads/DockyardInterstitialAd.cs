@@ -48,19 +48,19 @@ namespace NordeVex.Ads
 				// A name is only used when its network is also enabled in AdSettings; unknown or
 				// disabled names are skipped without error, so the list may end up empty.
 				if(AdSettings.SupportIAdInterstitial && adName.Equals("iad")) {
-					options.Add(this.setupAd<AppleInterstitial>(new AppleInterstitial(dict["iad"] as Dictionary<string, object>)));
+					options.Add(this.setupAd(new AppleInterstitial(dict["iad"] as Dictionary<string, object>)));
 				} else if(AdSettings.HasAdmobInterstitial && adName.Equals("admob")) {
-					options.Add(this.setupAd<AdmobInterstitial>(new AdmobInterstitial(dict["admob"] as Dictionary<string, object>, AdSettings.AdmobInsterstitialId)));
+					options.Add(this.setupAd(new AdmobInterstitial(dict["admob"] as Dictionary<string, object>, AdSettings.AdmobInsterstitialId)));
 				} else if(AdSettings.HasUnityAd && adName.Equals("unityads")) {
-					options.Add(this.setupAd<UnityInterstitial>(new UnityInterstitial(dict["unityads"] as Dictionary<string, object>, AdSettings.UnityAdId)));
+					options.Add(this.setupAd(new UnityInterstitial(dict["unityads"] as Dictionary<string, object>, AdSettings.UnityAdId)));
 				} else if(AdSettings.HasVungle && adName.Equals("vungle")) {
-					options.Add(this.setupAd<VungleInterstitial>(new VungleInterstitial(dict["vungle"] as Dictionary<string, object>, AdSettings.VungleAndroidId, AdSettings.VungleIOSId)));
+					options.Add(this.setupAd(new VungleInterstitial(dict["vungle"] as Dictionary<string, object>, AdSettings.VungleAndroidId, AdSettings.VungleIOSId)));
 				} else if(AdSettings.HasAdColony && adName.Equals("adcolony")) {
-					options.Add(this.setupAd<AdColonyInterstitial>(new AdColonyInterstitial(dict["adcolony"] as Dictionary<string, object>, AdSettings.AdColonyVersion, AdSettings.AdColonyAppId, AdSettings.AdColonyInterstitialZone, AdSettings.AdColonyRewardZone)));
+					options.Add(this.setupAd(new AdColonyInterstitial(dict["adcolony"] as Dictionary<string, object>, AdSettings.AdColonyVersion, AdSettings.AdColonyAppId, AdSettings.AdColonyInterstitialZone, AdSettings.AdColonyRewardZone)));
 				} else if(AdSettings.HasChartboost && adName.Equals("chartboost")) {
 					// Chartboost gets an empty settings dictionary rather than its own entry from
 					// the settings.
-					options.Add(this.setupAd<ChartBoostInterstitial>(new ChartBoostInterstitial(new Dictionary<string, object>())));
+					options.Add(this.setupAd(new ChartBoostInterstitial(new Dictionary<string, object>())));
 				}
 
 			}
