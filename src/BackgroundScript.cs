@@ -83,8 +83,6 @@ public class BackgroundScript : MonoBehaviour {
             extra_clouds = 10;
         }
 
-        GameObject obj2 = null;
-
         // With MaxBackgroundSpawns 3 and no extras, this spawns 0 to 3 clouds, because the int
         // upper bound is exclusive.
         for (int i = 0, cloudspawns = Random.Range(0, MaxBackgroundSpawns + 1 + extra_clouds); i < cloudspawns; i++)
@@ -92,8 +90,7 @@ public class BackgroundScript : MonoBehaviour {
             // Viewport y 1.2 to 2.5 puts new clouds above the screen, so they scroll into view as
             // the camera rises.
             Vector3 cloudpos = camera.ViewportToWorldPoint(new Vector3(Random.Range(0.0f, 1.0f), Random.Range(1.2f, 2.5f), 10));
-            obj2 = spawnCloud(cloudpos);
-            CloudSpawns.Add(obj2);
+            CloudSpawns.Add(spawnCloud(cloudpos));
         }
     }
 

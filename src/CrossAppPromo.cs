@@ -36,8 +36,7 @@ public class CrossAppPromo : MonoBehaviour
         get{
             // Defaults to "0" when never set, so a first run reads as zero; DockyardAdSettings
             // treats zero as "never shown".
-            long l_value = long.Parse(PlayerPrefs.GetString(LAST_VIEW_KEY, "0"));
-            return l_value;
+            return long.Parse(PlayerPrefs.GetString(LAST_VIEW_KEY, "0"));
         }
     }
     /// <summary>

@@ -75,7 +75,6 @@ namespace NordeVex.Ads
 			{
 				yield break;
 			}
-			Dictionary<string,object> settings = DockyardAdSettings.getInterstitialSettings();
 			List<object> ordering = new List<object>();
 			List<object> interstitial_ordering = DockyardAdSettings.getInterstitialSettings()["ordering"] as List<object>;
 			List<object> reward_ordering = DockyardAdSettings.getRewardSettings()["ordering"] as List<object>;
