@@ -25,8 +25,8 @@ public class CameraScript : MonoBehaviour
             Moving = true;
             // Aims three units above the player, with z -10 keeping the camera in front of the
             // scene.
-            Vector3 BGPOS = new Vector3(0, Player.transform.position.y+3, -10);
-            transform.position = Vector3.SmoothDamp(transform.position, BGPOS, ref Vel, SmoothTime);
+            Vector3 target = new Vector3(0, Player.transform.position.y+3, -10);
+            transform.position = Vector3.SmoothDamp(transform.position, target, ref Vel, SmoothTime);
         }
         else
         {

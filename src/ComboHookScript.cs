@@ -86,7 +86,7 @@ public class ComboHookScript : HookScript {
 		combo.transform.position = transform.position + 
 			new Vector3 (Random.Range(-0.5f,0.5f), Random.Range(-0.5f,0.5f), 0);
 		combo.SetActive (true);
-		StartCoroutine (nearMiss (combo));
+		StartCoroutine (hidePopup (combo));
 
 		deactivate ();
 	}
@@ -94,10 +94,10 @@ public class ComboHookScript : HookScript {
 	/// <summary>
 	/// Hides the pooled combo popup after 0.75 seconds and sends it back to its pool.
 	/// </summary>
-	private IEnumerator nearMiss (GameObject nm) {
+	private IEnumerator hidePopup (GameObject popup) {
 		yield return new WaitForSeconds (0.75f);
-		if (nm != null)
-			nm.SetActive (false);
+		if (popup != null)
+			popup.SetActive (false);
 	}
 
 	public override bool canBeAttachedTo () {

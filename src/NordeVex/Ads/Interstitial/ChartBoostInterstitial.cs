@@ -87,7 +87,7 @@ namespace NordeVex.Ads.Interstitial
             m_is_valid = false;
         }
 
-		void willDisplayVideo (CBLocation obj)
+		void willDisplayVideo (CBLocation location)
 		{
 			Debug.Log(string.Format("(ADS) Chartboost Will display video {0}", GetHashCode()));
 			if (m_reward) {
@@ -97,13 +97,13 @@ namespace NordeVex.Ads.Interstitial
 			}
 		}
 			
-		void onFailedToload (CBLocation arg1, CBImpressionError arg2)
+		void onFailedToload (CBLocation location, CBImpressionError error)
 		{
 			Debug.Log("(ADS) Chartboost Interstitial Failed to load");
 			this.raiseInterstitialShowFailed ();
 		}
 
-		void onFailedToLoadReward (CBLocation arg1, CBImpressionError arg2)
+		void onFailedToLoadReward (CBLocation location, CBImpressionError error)
 		{
 			Debug.Log("(ADS) Chartboost Reward failed to load.");
 			this.raiseRewardShowFailed ();
