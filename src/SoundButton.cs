@@ -12,8 +12,8 @@ public class SoundButton : MenuButton {
     {
         Renderer = renderer as SpriteRenderer;
         // The stored value is 1 for on and 0 for off; with no saved key it counts as on.
-        float sound = PlayerPrefs.GetFloat("sound", 1);
-        if (sound == 1 || !PlayerPrefs.HasKey("sound")) {
+        float sound = PlayerPrefs.GetFloat(GameManager.SOUND_KEY, 1);
+        if (sound == 1 || !PlayerPrefs.HasKey(GameManager.SOUND_KEY)) {
             Renderer.sprite = OnSpriteUp;
             AudioListener.volume = 1;
         } else {
@@ -40,11 +40,11 @@ public class SoundButton : MenuButton {
             if (AudioListener.volume == 1) {
                 AudioListener.volume = 0;
                 // Saved at once, so the choice carries into the next launch.
-                PlayerPrefs.SetFloat("sound", 0);
+                PlayerPrefs.SetFloat(GameManager.SOUND_KEY, 0);
                 Renderer.sprite = OffSpriteUp;
             } else {
                 AudioListener.volume = 1;
-                PlayerPrefs.SetFloat("sound", 1);
+                PlayerPrefs.SetFloat(GameManager.SOUND_KEY, 1);
                 Renderer.sprite = OnSpriteUp;
             }
             bumpUp();

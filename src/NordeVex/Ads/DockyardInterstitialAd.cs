@@ -47,17 +47,17 @@ namespace NordeVex.Ads
 				adName = adName.ToLower();
 				// A name is only used when its network is also enabled in AdSettings; unknown or
 				// disabled names are skipped without error, so the list may end up empty.
-				if(AdSettings.SupportIAdInterstitial && adName.Equals("iad")) {
+				if(AdSettings.SupportIAdInterstitial && adName.Equals(DockyardAdSettings.IAD_ADS_ID)) {
 					options.Add(this.setupAd(new AppleInterstitial(dict["iad"] as Dictionary<string, object>)));
-				} else if(AdSettings.HasAdmobInterstitial && adName.Equals("admob")) {
+				} else if(AdSettings.HasAdmobInterstitial && adName.Equals(DockyardAdSettings.ADMOB_ADS_ID)) {
 					options.Add(this.setupAd(new AdmobInterstitial(dict["admob"] as Dictionary<string, object>, AdSettings.AdmobInsterstitialId)));
-				} else if(AdSettings.HasUnityAd && adName.Equals("unityads")) {
+				} else if(AdSettings.HasUnityAd && adName.Equals(DockyardAdSettings.UNITY_ADS_ID)) {
 					options.Add(this.setupAd(new UnityInterstitial(dict["unityads"] as Dictionary<string, object>, AdSettings.UnityAdId)));
-				} else if(AdSettings.HasVungle && adName.Equals("vungle")) {
+				} else if(AdSettings.HasVungle && adName.Equals(DockyardAdSettings.VUNGLE_ADS_ID)) {
 					options.Add(this.setupAd(new VungleInterstitial(dict["vungle"] as Dictionary<string, object>, AdSettings.VungleAndroidId, AdSettings.VungleIOSId)));
-				} else if(AdSettings.HasAdColony && adName.Equals("adcolony")) {
+				} else if(AdSettings.HasAdColony && adName.Equals(DockyardAdSettings.ADCOLONY_ADS_ID)) {
 					options.Add(this.setupAd(new AdColonyInterstitial(dict["adcolony"] as Dictionary<string, object>, AdSettings.AdColonyVersion, AdSettings.AdColonyAppId, AdSettings.AdColonyInterstitialZone, AdSettings.AdColonyRewardZone)));
-				} else if(AdSettings.HasChartboost && adName.Equals("chartboost")) {
+				} else if(AdSettings.HasChartboost && adName.Equals(DockyardAdSettings.CHARTBOOST_ADS_ID)) {
 					// Chartboost gets an empty settings dictionary rather than its own entry from
 					// the settings.
 					options.Add(this.setupAd(new ChartBoostInterstitial(new Dictionary<string, object>())));
