@@ -5,8 +5,8 @@ using UnityEngine.SocialPlatforms;
 using Xunit;
 using static GameHost;
 
-/// <summary>The game's jobs, played in the example's scenes after the offline start-up.</summary>
-public class GameJobTests
+/// <summary>The game, played in the example's scenes after the offline start-up.</summary>
+public class GamePlayTests
 {
 	static int Active<T>() where T : Object { return Object.FindObjectsOfType<T>().Length; }
 
